@@ -19,9 +19,9 @@ namespace FeatureSrBridgeZtvOutput
         private const byte OUTPUT_VOLTAGE_MAX = 100;
         private const double OUTPUT_VOLTAGE_MULTIPLY_FACTOR = 0.1;
 
-        private readonly Dictionary<string, Parameter> _parameters;
-        private readonly Parameter<byte> _dimLevel;
-        private readonly Parameter<byte> _outputVoltage;
+        private readonly Dictionary<string, Parameter> _parameters = new Dictionary<string, Parameter>();
+        private readonly Parameter<byte> _dimLevel = new Parameter<byte>(FeatureSet.SrBridgeZtvOutput.DimLevel, FeatureSet.SrBridgeZtvOutput.DimLevel);
+        private readonly Parameter<byte> _outputVoltage = new Parameter<byte>(FeatureSet.SrBridgeZtvOutput.OutputVoltage, FeatureSet.SrBridgeZtvOutput.OutputVoltage);
 
         public UserSpecifiedCurve(byte dimLevel, byte outputVoltage) : base(Strings.CurveName, "")
         {
