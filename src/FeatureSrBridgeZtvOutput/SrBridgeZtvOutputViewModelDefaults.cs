@@ -6,7 +6,7 @@ namespace FeatureSrBridgeZtvOutput
     public static class SrBridgeZtvOutputViewModelDefaults
     {
         /// <summary>
-        /// Keys are the stored curve codes and are not sequential; key 2 is the user-specified
+        /// Keys are the stored curve codes and are not sequential; key 255 is the user-specified
         /// curve. A new dictionary is built on every access.
         /// </summary>
         public static Dictionary<byte, string> ZtvCurves
@@ -19,7 +19,7 @@ namespace FeatureSrBridgeZtvOutput
                     {1, "Constant Output Voltage"},
                     {3, "Constant Sink Current (NEMA 3 Reference)"},
                     {10, "Constant Sink Current (NEMA 10 Reference)"},
-                    {2, "User-Specified"}
+                    {255, "User-Specified"}
                 };
                 return ztvCurves;
             }
