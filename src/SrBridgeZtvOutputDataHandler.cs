@@ -177,9 +177,7 @@ internal class SrBridgeZtvOutputDataHandler : FeatureDataHandlerBase, IFileDataH
         data.Columns.Add(FeatureSet.SrBridgeZtvOutput.DimLevel, typeof(byte));
         data.Columns.Add(FeatureSet.SrBridgeZtvOutput.OutputVoltage, typeof(byte));
 
-        // Reads the view model from the base type, unlike the typed Model property used elsewhere
-        // in this class.
-        SrBridgeZtvOutputViewModel model = (SrBridgeZtvOutputViewModel)base.Model;
+        SrBridgeZtvOutputViewModelData model = this.Model;
         
         foreach (var param in model.UserSpecifiedCurves.Parameters)
         {

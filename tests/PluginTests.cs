@@ -142,6 +142,10 @@ namespace FeatureSrBridgeZtvOutput
             _model.UserSpecifiedCurves.Parameters[2].OutputVoltage.Value = 20;
             _model.Correct();
             Assert.Equal(string.Format(Strings.LocalizedText5, 3), _model.UserSpecifiedCurves.StatusMessage);
+
+            SetPoints(_model, 30, 10, 10, 30, 20, 20, 20, 10);
+            Assert.Equal(new byte[] { 10, 30, 20, 10, 20, 20, 30, 10 },
+                _model.UserSpecifiedCurves.Parameters.OrderBy(point => point).SelectMany(point => new[] { point.DimLevel.Value, point.OutputVoltage.Value }));
         }
 
         [Fact]
@@ -209,6 +213,9 @@ namespace FeatureSrBridgeZtvOutput
             Assert.Equal(new byte[] { 10, 20, 30, 40 }, Points(opened));
             Assert.True(opened.IsValid);
             Assert.Empty(_errors);
+
+            FeatureData savedAgain = ((IFileDataHandler)_plugin.GetDataHandler(opened)).GetFeatureData(true);
+            Assert.Equal(2, savedAgain.ItemData[FeatureSet.SrBridgeZtvOutput.UserSpecifiedCurves].FeatureData.Rows.Count);
         }
 
         [Fact]

@@ -44,7 +44,7 @@ namespace FeatureSrBridgeZtvOutput
 
         public FeatureDataHandlerBase GetDataHandler(FeatureViewModel viewModel, IFeatures featureSet = null, PrivilegesData privilegesData = null)
         {
-            return new SrBridgeZtvOutputDataHandler(viewModel as SrBridgeZtvOutputViewModel);
+            return new SrBridgeZtvOutputDataHandler(viewModel as SrBridgeZtvOutputViewModelData);
         }
     }
 }

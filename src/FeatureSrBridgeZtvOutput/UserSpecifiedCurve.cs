@@ -98,8 +98,8 @@ namespace FeatureSrBridgeZtvOutput
         }
 
         /// <summary>
-        /// Returns -1 when either field of obj is greater, so points are not ordered strictly by
-        /// dim level. Example: this (50, 80) vs obj (40, 90) gives -1, while obj vs this gives 1.
+        /// Orders points by dim level, and points of the same dim level by output voltage.
+        /// Example: this (50, 80) vs obj (40, 90) gives 1, while obj vs this gives -1.
         /// </summary>
         public int CompareTo(object obj)
         {
@@ -108,13 +108,13 @@ namespace FeatureSrBridgeZtvOutput
             {
                 return -1;
             }
-            if (compareObj.OutputVoltage.Value > _outputVoltage.Value)
-            {
-                return -1;
-            }
             if (compareObj.DimLevel.Value < _dimLevel.Value)
             {
                 return 1;
+            }
+            if (compareObj.OutputVoltage.Value > _outputVoltage.Value)
+            {
+                return -1;
             }
             return compareObj.OutputVoltage.Value < _outputVoltage.Value ? 1 : 0;
         }
