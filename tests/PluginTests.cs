@@ -94,7 +94,7 @@ namespace FeatureSrBridgeZtvOutput
             _model.ZtvCurveSelection.Value = 5;
             _model.Validate();
             Assert.Equal(ParameterStatus.Error, _model.ZtvCurveSelection.Status);
-            Assert.Equal(Strings.LocalizedText6, _model.ZtvCurveSelection.StatusMessage);
+            Assert.Equal(Strings.ZtvCurveSelectionNotSupported, _model.ZtvCurveSelection.StatusMessage);
             Assert.False(_model.IsValid);
 
             _model.ZtvCurveSelection.Value = 10;
@@ -108,11 +108,11 @@ namespace FeatureSrBridgeZtvOutput
             SetPoints(_model);
             _model.Validate();
             Assert.Equal(ParameterStatus.Error, _model.UserSpecifiedCurves.Status);
-            Assert.Equal(Strings.LocalizedText7, _model.UserSpecifiedCurves.StatusMessage);
+            Assert.Equal(Strings.NoUserSpecifiedCurves, _model.UserSpecifiedCurves.StatusMessage);
 
             SetPoints(_model, Enumerable.Range(1, 20).SelectMany(i => new[] { (byte)i, (byte)i }).ToArray());
             _model.Validate();
-            Assert.Equal(Strings.LocalizedText9, _model.UserSpecifiedCurves.StatusMessage);
+            Assert.Equal(Strings.TooManyUserSpecifiedCurves, _model.UserSpecifiedCurves.StatusMessage);
             Assert.False(_model.IsValid);
 
             _model.UserSpecifiedCurves.Parameters.RemoveAt(19);
@@ -131,8 +131,8 @@ namespace FeatureSrBridgeZtvOutput
             _model.Validate();
             Assert.Equal(ParameterStatus.Ok, _model.ZtvCurveSelection.Status);
             Assert.Equal(ParameterStatus.Error, _model.UserSpecifiedCurves.Status);
-            Assert.Equal(string.Format(Strings.LocalizedText2, 2) + string.Format(Strings.LocalizedText4, 2)
-                + string.Format(Strings.LocalizedText3, 3) + string.Format(Strings.LocalizedText5, 3),
+            Assert.Equal(string.Format(Strings.DimLevelLowerThanPrevious, 2) + string.Format(Strings.OutputVoltageLowerThanPrevious, 2)
+                + string.Format(Strings.DimLevelEqualToPrevious, 3) + string.Format(Strings.OutputVoltageEqualToPrevious, 3),
                 _model.UserSpecifiedCurves.StatusMessage);
 
             SetPoints(_model, 10, 10, 20, 20, 30, 30);
@@ -141,7 +141,7 @@ namespace FeatureSrBridgeZtvOutput
 
             _model.UserSpecifiedCurves.Parameters[2].OutputVoltage.Value = 20;
             _model.Correct();
-            Assert.Equal(string.Format(Strings.LocalizedText5, 3), _model.UserSpecifiedCurves.StatusMessage);
+            Assert.Equal(string.Format(Strings.OutputVoltageEqualToPrevious, 3), _model.UserSpecifiedCurves.StatusMessage);
 
             SetPoints(_model, 30, 10, 10, 30, 20, 20, 20, 10);
             Assert.Equal(new byte[] { 10, 30, 20, 10, 20, 20, 30, 10 },

@@ -36,19 +36,19 @@ namespace FeatureSrBridgeZtvOutput
             if (!ztvCurves.ContainsKey(concreteViewModel.ZtvCurveSelection.Value))
             {
                 concreteViewModel.ZtvCurveSelection.Status = ParameterStatus.Error;
-                concreteViewModel.ZtvCurveSelection.StatusMessage = Strings.LocalizedText6;
+                concreteViewModel.ZtvCurveSelection.StatusMessage = Strings.ZtvCurveSelectionNotSupported;
             }
             if (concreteViewModel.UserSpecifiedCurves.Parameters.Count == 0)
             {
                 concreteViewModel.UserSpecifiedCurves.Status = ParameterStatus.Error;
-                concreteViewModel.UserSpecifiedCurves.StatusMessage = Strings.LocalizedText7;
+                concreteViewModel.UserSpecifiedCurves.StatusMessage = Strings.NoUserSpecifiedCurves;
             }
             // Both count checks write to the same status message, so when both apply the later one
             // wins.
             if (concreteViewModel.UserSpecifiedCurves.Parameters.Count > concreteViewModel.MaxNumberOfUserSpecifiedCurves)
             {
                 concreteViewModel.UserSpecifiedCurves.Status = ParameterStatus.Error;
-                concreteViewModel.UserSpecifiedCurves.StatusMessage = Strings.LocalizedText9;
+                concreteViewModel.UserSpecifiedCurves.StatusMessage = Strings.TooManyUserSpecifiedCurves;
             }
 
             // Point order is checked only for the user curve, since the other curves ignore the
@@ -81,7 +81,7 @@ namespace FeatureSrBridgeZtvOutput
             {
                 if (userSpecifiedCurvePoint.DimLevel.Value < lowestBeamDimLevel)
                 {
-                    parameterErrorMessages.Append(string.Format(Strings.LocalizedText2, index + 1));
+                    parameterErrorMessages.Append(string.Format(Strings.DimLevelLowerThanPrevious, index + 1));
                 }
                 else if (userSpecifiedCurvePoint.DimLevel.Value == lowestBeamDimLevel)
                 {
@@ -89,18 +89,18 @@ namespace FeatureSrBridgeZtvOutput
                     // is exempt so a first point of zero is allowed.
                     if (index != 0)
                     {
-                        parameterErrorMessages.Append(string.Format(Strings.LocalizedText3, index + 1));
+                        parameterErrorMessages.Append(string.Format(Strings.DimLevelEqualToPrevious, index + 1));
                     }
                 }
                 if (userSpecifiedCurvePoint.OutputVoltage.Value < higestBeamDimLevel)
                 {
-                    parameterErrorMessages.Append(string.Format(Strings.LocalizedText4, index + 1));
+                    parameterErrorMessages.Append(string.Format(Strings.OutputVoltageLowerThanPrevious, index + 1));
                 }
                 else if (userSpecifiedCurvePoint.OutputVoltage.Value == higestBeamDimLevel)
                 {
                     if (index != 0)
                     {
-                        parameterErrorMessages.Append(string.Format(Strings.LocalizedText5, index + 1));
+                        parameterErrorMessages.Append(string.Format(Strings.OutputVoltageEqualToPrevious, index + 1));
                     }
                 }
                 // Each point is compared only with the one just before it, so the rule is that

@@ -148,7 +148,7 @@ namespace FeatureSrBridgeZtvOutput
             // constructors then fill them in with defaults or a copy.
             Parameters = new Dictionary<string, Parameter>()
             {
-                { SrBridgeZtvOutput.ZtvCurveSelection, new Parameter<byte>(SrBridgeZtvOutput.ZtvCurveSelection, Strings.LocalizedText10) },
+                { SrBridgeZtvOutput.ZtvCurveSelection, new Parameter<byte>(SrBridgeZtvOutput.ZtvCurveSelection, Strings.ZtvCurveSelectionName) },
                 { SrBridgeZtvOutput.UserSpecifiedCurves, new ContainerParameter<UserSpecifiedCurve>(SrBridgeZtvOutput.UserSpecifiedCurves, "") }
             };
         }

@@ -40,37 +40,37 @@ namespace FeatureSrBridgeZtvOutput
             }
         }
         
-        internal static string LocalizedText2 {
+        internal static string DimLevelLowerThanPrevious {
             get {
                 return ResourceManager.GetString("CommonResistorParallel2Sr", resourceCulture);
             }
         }
         
-        internal static string LocalizedText3 {
+        internal static string DimLevelEqualToPrevious {
             get {
                 return ResourceManager.GetString("CommonResistorParallel3Sr", resourceCulture);
             }
         }
         
-        internal static string LocalizedText4 {
+        internal static string OutputVoltageLowerThanPrevious {
             get {
                 return ResourceManager.GetString("ConstantOutputVoltageMaskName", resourceCulture);
             }
         }
         
-        internal static string LocalizedText5 {
+        internal static string OutputVoltageEqualToPrevious {
             get {
                 return ResourceManager.GetString("ConstantSinkCurrentMaskNamee", resourceCulture);
             }
         }
         
-        internal static string LocalizedText6 {
+        internal static string ZtvCurveSelectionNotSupported {
             get {
                 return ResourceManager.GetString("GateDriver", resourceCulture);
             }
         }
         
-        internal static string LocalizedText7 {
+        internal static string NoUserSpecifiedCurves {
             get {
                 return ResourceManager.GetString("ReferenceToNemaEnclosure3MaskName", resourceCulture);
             }
@@ -82,13 +82,13 @@ namespace FeatureSrBridgeZtvOutput
             }
         }
         
-        internal static string LocalizedText9 {
+        internal static string TooManyUserSpecifiedCurves {
             get {
                 return ResourceManager.GetString("Ssr", resourceCulture);
             }
         }
         
-        internal static string LocalizedText10 {
+        internal static string ZtvCurveSelectionName {
             get {
                 return ResourceManager.GetString("UserSpecified", resourceCulture);
             }
