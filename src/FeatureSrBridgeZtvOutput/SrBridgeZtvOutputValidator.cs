@@ -55,7 +55,7 @@ namespace FeatureSrBridgeZtvOutput
             // stored points.
             if (concreteViewModel.ZtvCurveSelection.Value.Equals(USER_SPECIFIED_CURVE))
             {
-                CorrectModel(concreteViewModel);
+                ValidateUserSpecifiedCurvePoints(concreteViewModel);
             }
         }
 
@@ -68,22 +68,22 @@ namespace FeatureSrBridgeZtvOutput
             ValidateModel(viewModel);
         }
 
-        private static void CorrectModel(SrBridgeZtvOutputViewModelData concreteViewModel)
+        private static void ValidateUserSpecifiedCurvePoints(SrBridgeZtvOutputViewModelData concreteViewModel)
         {
             // Both trackers start at zero, so the first point may hold zero for either value
             // without an error.
-            byte lowestBeamDimLevel = 0;
-            byte higestBeamDimLevel = 0;
+            byte previousDimLevel = 0;
+            byte previousOutputVoltage = 0;
             int index = 0;
             System.Text.StringBuilder parameterErrorMessages = new System.Text.StringBuilder();
 
             foreach (var userSpecifiedCurvePoint in concreteViewModel.UserSpecifiedCurves.Parameters)
             {
-                if (userSpecifiedCurvePoint.DimLevel.Value < lowestBeamDimLevel)
+                if (userSpecifiedCurvePoint.DimLevel.Value < previousDimLevel)
                 {
                     parameterErrorMessages.Append(string.Format(Strings.DimLevelLowerThanPrevious, index + 1));
                 }
-                else if (userSpecifiedCurvePoint.DimLevel.Value == lowestBeamDimLevel)
+                else if (userSpecifiedCurvePoint.DimLevel.Value == previousDimLevel)
                 {
                     // A repeat of the previous value is an error from the second point on; index 0
                     // is exempt so a first point of zero is allowed.
@@ -92,11 +92,11 @@ namespace FeatureSrBridgeZtvOutput
                         parameterErrorMessages.Append(string.Format(Strings.DimLevelEqualToPrevious, index + 1));
                     }
                 }
-                if (userSpecifiedCurvePoint.OutputVoltage.Value < higestBeamDimLevel)
+                if (userSpecifiedCurvePoint.OutputVoltage.Value < previousOutputVoltage)
                 {
                     parameterErrorMessages.Append(string.Format(Strings.OutputVoltageLowerThanPrevious, index + 1));
                 }
-                else if (userSpecifiedCurvePoint.OutputVoltage.Value == higestBeamDimLevel)
+                else if (userSpecifiedCurvePoint.OutputVoltage.Value == previousOutputVoltage)
                 {
                     if (index != 0)
                     {
@@ -105,8 +105,8 @@ namespace FeatureSrBridgeZtvOutput
                 }
                 // Each point is compared only with the one just before it, so the rule is that
                 // both values rise strictly from point to point.
-                lowestBeamDimLevel = userSpecifiedCurvePoint.DimLevel.Value;
-                higestBeamDimLevel = userSpecifiedCurvePoint.OutputVoltage.Value;
+                previousDimLevel = userSpecifiedCurvePoint.DimLevel.Value;
+                previousOutputVoltage = userSpecifiedCurvePoint.OutputVoltage.Value;
                 index++;
             }
 
