@@ -123,16 +123,16 @@ internal class SrBridgeZtvOutputDataHandler : FeatureDataHandlerBase, IFileDataH
         {
             FeatureItemData itemData;
 
-            DataTable zTvCurveSelection = new DataTable(FeatureSet.SrBridgeZtvOutput.ZtvCurveSelection);
-            zTvCurveSelection.Columns.Add(FeatureSet.SrBridgeZtvOutput.ZtvCurveSelection, typeof(byte));
-            DataRow zTVCurveSelRow = zTvCurveSelection.NewRow();
-            zTVCurveSelRow[FeatureSet.SrBridgeZtvOutput.ZtvCurveSelection] = this.Model.ZtvCurveSelection.Value;
-            zTvCurveSelection.Rows.Add(zTVCurveSelRow);
+            DataTable ztvCurveSelection = new DataTable(FeatureSet.SrBridgeZtvOutput.ZtvCurveSelection);
+            ztvCurveSelection.Columns.Add(FeatureSet.SrBridgeZtvOutput.ZtvCurveSelection, typeof(byte));
+            DataRow ztvCurveSelectionRow = ztvCurveSelection.NewRow();
+            ztvCurveSelectionRow[FeatureSet.SrBridgeZtvOutput.ZtvCurveSelection] = this.Model.ZtvCurveSelection.Value;
+            ztvCurveSelection.Rows.Add(ztvCurveSelectionRow);
 
             itemData = new FeatureItemData
             {
                 ItemName = FeatureSet.SrBridgeZtvOutput.ZtvCurveSelection,
-                FeatureData = zTvCurveSelection,
+                FeatureData = ztvCurveSelection,
             };
 
             data.ItemData.Add(itemData.ItemName, itemData);
@@ -200,11 +200,11 @@ internal class SrBridgeZtvOutputDataHandler : FeatureDataHandlerBase, IFileDataH
     {
         if (featureName == FeatureSet.SrBridgeZtvOutput.Values)
         {
-            DataTable zTvCurveSelection = this.Script.GetData(FeatureSet.SrBridgeZtvOutput.ZtvCurveSelection);
+            DataTable ztvCurveSelection = this.Script.GetData(FeatureSet.SrBridgeZtvOutput.ZtvCurveSelection);
             DataTable userSpecifiedCurves = this.Script.GetData(FeatureSet.SrBridgeZtvOutput.UserSpecifiedCurves);
 
             // The device reply is applied to the temporary model, not to the live model.
-            this.TempModel.ZtvCurveSelection.Value = zTvCurveSelection.Rows[0].Field<byte>(FeatureSet.SrBridgeZtvOutput.ZtvCurveSelection);
+            this.TempModel.ZtvCurveSelection.Value = ztvCurveSelection.Rows[0].Field<byte>(FeatureSet.SrBridgeZtvOutput.ZtvCurveSelection);
 
             // The whole device curve arrives as one list of pairs in the first row; each pair is
             // dim level then output voltage.

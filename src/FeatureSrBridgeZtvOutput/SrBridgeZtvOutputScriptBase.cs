@@ -17,15 +17,15 @@ namespace FeatureSrBridgeZtvOutput
         {
             // Each value gets its own single-column table keyed by its feature name; the read
             // callback adds one row to each.
-            DataTable featureData_0 = new DataTable(SrBridgeZtvOutput.ZtvCurveSelection);
-            featureData_0.Columns.Add(SrBridgeZtvOutput.ZtvCurveSelection, typeof(byte));
-            FeatureData.Add(SrBridgeZtvOutput.ZtvCurveSelection, featureData_0);
+            DataTable ztvCurveSelectionTable = new DataTable(SrBridgeZtvOutput.ZtvCurveSelection);
+            ztvCurveSelectionTable.Columns.Add(SrBridgeZtvOutput.ZtvCurveSelection, typeof(byte));
+            FeatureData.Add(SrBridgeZtvOutput.ZtvCurveSelection, ztvCurveSelectionTable);
 
-            DataTable featureData_1 = new DataTable(SrBridgeZtvOutput.UserSpecifiedCurves);
+            DataTable userSpecifiedCurvesTable = new DataTable(SrBridgeZtvOutput.UserSpecifiedCurves);
             // The user curve is stored as one row holding the whole list of (dim level, output
             // voltage) pairs.
-            featureData_1.Columns.Add(SrBridgeZtvOutput.UserSpecifiedCurves, typeof(List<Tuple<byte, byte>>));
-            FeatureData.Add(SrBridgeZtvOutput.UserSpecifiedCurves, featureData_1);
+            userSpecifiedCurvesTable.Columns.Add(SrBridgeZtvOutput.UserSpecifiedCurves, typeof(List<Tuple<byte, byte>>));
+            FeatureData.Add(SrBridgeZtvOutput.UserSpecifiedCurves, userSpecifiedCurvesTable);
         }
 
         internal void RequestCurveRead(NetworkNode node)

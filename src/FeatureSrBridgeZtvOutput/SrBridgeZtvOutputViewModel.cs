@@ -113,8 +113,8 @@ namespace FeatureSrBridgeZtvOutput
 
         public override bool EqualsViewModelFromDevice(FeatureViewModel other, bool compareEnable, bool compareConfiguration)
         {
-            var concreteModelToCopy = other as SrBridgeZtvOutputViewModelData;
-            if (concreteModelToCopy == null)
+            var concreteModelToCompare = other as SrBridgeZtvOutputViewModelData;
+            if (concreteModelToCompare == null)
             {
                 throw new System.ArgumentException(Utility.Strings.LocalizedStrings.Validator_IncorrectModelProvided);
             }
@@ -125,19 +125,19 @@ namespace FeatureSrBridgeZtvOutput
             // still compared.
             if (!ZtvCurveSelection.Value.Equals(USER_SPECIFIED_CURVE))
             {
-                returnValue = HasEnabled == concreteModelToCopy.HasEnabled;
+                returnValue = HasEnabled == concreteModelToCompare.HasEnabled;
                 // The version must always match; enable state and configuration are compared only
                 // when their flags ask for it.
-                returnValue &= FeatureVersion == concreteModelToCopy.FeatureVersion ? true : false;
-                returnValue &= compareEnable ? FeatureEnabled == concreteModelToCopy.FeatureEnabled : true;
+                returnValue &= FeatureVersion == concreteModelToCompare.FeatureVersion ? true : false;
+                returnValue &= compareEnable ? FeatureEnabled == concreteModelToCompare.FeatureEnabled : true;
                 returnValue &= compareConfiguration ? ParametersAreEqualExcept(new List<string> {
-                    SrBridgeZtvOutput.UserSpecifiedCurves }, concreteModelToCopy) : true;
+                    SrBridgeZtvOutput.UserSpecifiedCurves }, concreteModelToCompare) : true;
             }
             else
             {
                 // With the user curve selected, every parameter, the points included, must match
                 // the device.
-                returnValue = EqualsWithParams(concreteModelToCopy, compareEnable, compareConfiguration);
+                returnValue = EqualsWithParams(concreteModelToCompare, compareEnable, compareConfiguration);
             }
             return returnValue;
         }

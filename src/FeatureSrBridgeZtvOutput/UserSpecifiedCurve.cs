@@ -90,11 +90,11 @@ namespace FeatureSrBridgeZtvOutput
         /// </summary>
         public override void Copy(Parameter other)
         {
-            var otherDetails = (UserSpecifiedCurve)other;
+            var otherCurve = (UserSpecifiedCurve)other;
 
-            _dimLevel.Copy(otherDetails.DimLevel);
-            _outputVoltage.Copy(otherDetails.OutputVoltage);
-            OutputVoltageMultiplyFactor = otherDetails.OutputVoltageMultiplyFactor;
+            _dimLevel.Copy(otherCurve.DimLevel);
+            _outputVoltage.Copy(otherCurve.OutputVoltage);
+            OutputVoltageMultiplyFactor = otherCurve.OutputVoltageMultiplyFactor;
         }
 
         /// <summary>
@@ -129,17 +129,17 @@ namespace FeatureSrBridgeZtvOutput
         /// </summary>
         public override bool Equals(Parameter other)
         {
-            var otherCore = (other as UserSpecifiedCurve);
-            if (null == otherCore)
+            var otherCurve = (other as UserSpecifiedCurve);
+            if (null == otherCurve)
             {
                 return false;
             }
 
             var isEqual = true;
 
-            foreach (var otherDetail in _parameters)
+            foreach (var parameter in _parameters)
             {
-                isEqual &= (otherDetail.Value.Equals(otherCore.ParameterMap[otherDetail.Key]));
+                isEqual &= (parameter.Value.Equals(otherCurve.ParameterMap[parameter.Key]));
             }
 
             return isEqual;
@@ -147,17 +147,17 @@ namespace FeatureSrBridgeZtvOutput
 
         public override bool Equals(object obj)
         {
-            var otherCore = (obj as UserSpecifiedCurve);
-            if (null == otherCore)
+            var otherCurve = (obj as UserSpecifiedCurve);
+            if (null == otherCurve)
             {
                 return false;
             }
 
             var isEqual = true;
 
-            foreach (var otherDetail in _parameters)
+            foreach (var parameter in _parameters)
             {
-                isEqual &= (otherDetail.Value.Equals(otherCore.ParameterMap[otherDetail.Key]));
+                isEqual &= (parameter.Value.Equals(otherCurve.ParameterMap[parameter.Key]));
             }
 
             return isEqual;
