@@ -177,9 +177,7 @@ internal class SrBridgeZtvOutputDataHandler : FeatureDataHandlerBase, IFileDataH
         data.Columns.Add(FeatureSet.SrBridgeZtvOutput.DimLevel, typeof(byte));
         data.Columns.Add(FeatureSet.SrBridgeZtvOutput.OutputVoltage, typeof(byte));
 
-        SrBridgeZtvOutputViewModelData model = this.Model;
-        
-        foreach (var param in model.UserSpecifiedCurves.Parameters)
+        foreach (var param in this.Model.UserSpecifiedCurves.Parameters)
         {
             DataRow row = data.NewRow();
 

@@ -128,7 +128,7 @@ namespace FeatureSrBridgeZtvOutput
                 returnValue = HasEnabled == concreteModelToCompare.HasEnabled;
                 // The version must always match; enable state and configuration are compared only
                 // when their flags ask for it.
-                returnValue &= FeatureVersion == concreteModelToCompare.FeatureVersion ? true : false;
+                returnValue &= FeatureVersion == concreteModelToCompare.FeatureVersion;
                 returnValue &= compareEnable ? FeatureEnabled == concreteModelToCompare.FeatureEnabled : true;
                 returnValue &= compareConfiguration ? ParametersAreEqualExcept(new List<string> {
                     SrBridgeZtvOutput.UserSpecifiedCurves }, concreteModelToCompare) : true;
@@ -157,9 +157,9 @@ namespace FeatureSrBridgeZtvOutput
         {
             HasEnabled = false;
 
-            ((Parameter<byte>)Parameters[SrBridgeZtvOutput.ZtvCurveSelection]).Min = SrBridgeZtvOutputViewModelDefaults.ZtvCurves.Keys.Min();
-            ((Parameter<byte>)Parameters[SrBridgeZtvOutput.ZtvCurveSelection]).Max = SrBridgeZtvOutputViewModelDefaults.ZtvCurves.Keys.Max();
-            ((Parameter<byte>)Parameters[SrBridgeZtvOutput.ZtvCurveSelection]).Value = SrBridgeZtvOutputViewModelDefaults.ZtvCurves.Keys.First();
+            ZtvCurveSelection.Min = SrBridgeZtvOutputViewModelDefaults.ZtvCurves.Keys.Min();
+            ZtvCurveSelection.Max = SrBridgeZtvOutputViewModelDefaults.ZtvCurves.Keys.Max();
+            ZtvCurveSelection.Value = SrBridgeZtvOutputViewModelDefaults.ZtvCurves.Keys.First();
 
             // The default user curve points are loaded so the container is never empty at first.
             // An empty container is flagged as an error.

@@ -48,8 +48,7 @@ namespace FeatureSrBridgeZtvOutput
         {
             // The double is in volts and is stored in tenths, so 9.53 V becomes 95.3 and
             // Convert.ToByte rounds it to 95; values outside 0–25.5 V throw OverflowException.
-            var outputVoltage1 = Convert.ToByte(outputVoltage / OUTPUT_VOLTAGE_MULTIPLY_FACTOR);
-            InitializeForDefaultObject(dimLevel, outputVoltage1);
+            InitializeForDefaultObject(dimLevel, Convert.ToByte(outputVoltage / OUTPUT_VOLTAGE_MULTIPLY_FACTOR));
         }
 
         public Parameter<byte> DimLevel
